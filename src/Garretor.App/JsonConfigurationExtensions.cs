@@ -1,0 +1,13 @@
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.FileProviders;
+
+namespace Garretor.App
+{
+    internal static class JsonConfigurationExtensions
+    {
+        public static IConfigurationBuilder AddJsonFile(this IConfigurationBuilder builder, string path)
+        {
+            return builder.AddJsonFile(provider: null!, path, optional: true, reloadOnChange: true);
+        }
+    }
+}
