@@ -22,7 +22,7 @@ namespace Garretor.App
 
         public void Config(string[] args, string? workingPath = null)
         {
-            Config(args, workingPath, null!);
+            Config(args, workingPath, null);
         }
 
 

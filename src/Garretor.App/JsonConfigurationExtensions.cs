@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.FileProviders;
 
 namespace Garretor.App
 {
@@ -7,7 +6,7 @@ namespace Garretor.App
     {
         public static IConfigurationBuilder AddJsonFile(this IConfigurationBuilder builder, string path)
         {
-            return builder.AddJsonFile(provider: null!, path, optional: true, reloadOnChange: true);
+            return builder.AddJsonFile(provider: null, path, optional: true, reloadOnChange: true);
         }
     }
 }
